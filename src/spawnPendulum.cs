@@ -125,7 +125,7 @@ public class spawnPendulum : MonoBehaviour
         // creates a ray after the string to cast over. ray is a straight line originating from origin
         RaycastHit hit;
 
-        Ray ray = new Ray(pendulumOrigin.position, pendulumOrigin.eulerAngles);
+        Ray ray = new Ray(pendulumOrigin.position, -pendulumOrigin.up);
         
         if (Physics.Raycast(ray,out hit, maxRayDistance))
         {
