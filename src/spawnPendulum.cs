@@ -64,7 +64,7 @@ public class spawnPendulum : MonoBehaviour
                 Debug.Log("bruh");
 
                 // angular velocity based on initial position.
-                angVel = 360 * Mathf.Sin(Mathf.Atan2(Mathf.Abs(pend.localPosition.y), Mathf.Abs(pend.localPosition.x))) / (360f/rotationSpeed);
+                angVel = 360 * Mathf.Sin(Mathf.Atan2(Mathf.Abs(pend.localPosition.y), Vector3.Exclude(new Vector3(0,1,0), pend.localPosition).magnitude)) / (360f/rotationSpeed);
                 // Near the equator (|y| under 0.015) the swing is stopped outright, since Sign(y)
                 // in FixedUpdate would flip direction across it.
                 if (Mathf.Abs(pend.localPosition.y) < 0.015)
@@ -107,7 +107,7 @@ public class spawnPendulum : MonoBehaviour
 
         if (pendStr)
         {
-            // angVel is calculated based on trigonometry as a function of x and y.
+            // angVel is calculated based on trigonometry as a function of x, y and z.
             // this gives the illusion without crazy physics calculations
             // Mathf.Sign determines if its going clock or counterclockwise
             pendStr.RotateAround(pend.position, pend.up, (-Time.fixedDeltaTime) * Mathf.Sign(pend.localPosition.y) * angVel);

@@ -33,12 +33,12 @@ public class ExampleTests
 
     [Fact]
     public void GlobeTurnsCarryingPendulumAndStringSwings() =>
-        Assert.StartsWith("globe (0.00, 5.20, 0.00) pendulum (-0.04, 0.22, -0.45) string (0.04, 0.08, 1.00)", Run(Place + "; run 50")[2]);
+        Assert.StartsWith("globe (0.00, 5.20, 0.00) pendulum (-0.04, 0.22, -0.45) string (0.07, 0.08, 0.99)", Run(Place + "; run 50")[2]);
 
     [Theory]
-    [InlineData(400, 300, "(-0.04, 0.17, 0.98)")] // north
+    [InlineData(400, 300, "(-0.02, 0.15, 0.99)")] // north
     [InlineData(321, 242, "(0.24, 0.72, 0.65)")] // near the equator: none
-    [InlineData(400, 180, "(0.36, 0.64, 0.68)")] // south
+    [InlineData(400, 180, "(0.35, 0.66, 0.66)")] // south
     public void StringPlaneTurnsAtTheLatitudesRate(int x, int y, string direction) =>
         Assert.Contains($"string {direction}", Run($"run 1; mouse {x} {y}; press 1; run 1; run 200")[2]);
 
