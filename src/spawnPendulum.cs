@@ -8,7 +8,7 @@ public class spawnPendulum : MonoBehaviour
     public Transform Trace;
     public float rotationSpeed = 5f;
     public float maxRayDistance = 5f;
-    bool temp;
+    bool canSpawn;
     float angVel;
 
     // to access rotating pendulumString , needs to be a transform
@@ -29,14 +29,14 @@ public class spawnPendulum : MonoBehaviour
         // re-arm spawning once both mouse buttons are released
         if (Input.GetMouseButton(1) == false && Input.GetMouseButton(2) == false)
         {
-            temp = true;
+            canSpawn = true;
         }
 
         // when the right or middle mouse button is pressed, pendulum spawns once per press
         // generates a new position to place as child of Ball.
-        if((Input.GetMouseButton(1) || Input.GetMouseButton(2))&& temp)
+        if((Input.GetMouseButton(1) || Input.GetMouseButton(2))&& canSpawn)
         {
-            temp = false;
+            canSpawn = false;
             // generate origin and position
             RaycastHit hit;
             // on Collision the ray data is stored in 'hit'
