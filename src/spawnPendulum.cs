@@ -64,7 +64,7 @@ public class spawnPendulum : MonoBehaviour
                 Debug.Log("bruh");
 
                 // angular velocity based on initial position.
-                angVel = 360 * Mathf.Sin(Mathf.Atan2(Mathf.Abs(pend.localPosition.y), Vector3.Exclude(new Vector3(0,1,0), pend.localPosition).magnitude)) / (360f/rotationSpeed);
+                angVel = 360 * Mathf.Sin(Mathf.Atan2(Mathf.Abs(pend.localPosition.y), Vector3.Exclude(Vector3.up, pend.localPosition).magnitude)) / (360f/rotationSpeed);
                 // Near the equator (|y| under 0.015) the swing is stopped outright, since Sign(y)
                 // in FixedUpdate would flip direction across it.
                 if (Mathf.Abs(pend.localPosition.y) < 0.015)

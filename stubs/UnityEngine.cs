@@ -10,6 +10,7 @@ public record struct Vector2(float x, float y);
 public record struct Vector3(float x, float y, float z)
 {
     public static Vector3 zero => default;
+    public static Vector3 up => new(0, 1, 0);
     public float magnitude => ((N.Vector3)this).Length();
     public Vector3 normalized => N.Vector3.Normalize(this);
     public static Vector3 operator +(Vector3 a, Vector3 b) => new(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -210,7 +211,7 @@ public class Transform : Component
 
     public Vector3 eulerAngles => rotation.eulerAngles;
     public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-    public Vector3 up { get => rotation * new Vector3(0, 1, 0); set => rotation = Quaternion.FromToRotation(up, value) * rotation; }
+    public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(up, value) * rotation; }
     public Vector3 right => rotation * new Vector3(1, 0, 0);
     public Vector3 forward => rotation * new Vector3(0, 0, 1);
 
